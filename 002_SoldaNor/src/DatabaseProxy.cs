@@ -204,7 +204,7 @@ namespace SoldaNor
         /// <summary>
         /// Updates an existing query in place, or creates a new one and adds it to the cached list.
         /// </summary>
-        public void SavePatchedSQL(string QueryName, string SQLToSave, IQueryPropertyValues PropertyValues = null)
+        public void SavePatchedSQL(string QueryName, string SQLToSave, QueryPropertyValues PropertyValues = null)
         {
             if (QueryExists(QueryName))
             {
@@ -476,11 +476,6 @@ namespace SoldaNor
             return newName;
         }
 
-        internal string GetNextNewName(SQLEditorTabPageCollection TabPageCollection)
-        {
-            return GetNextNewName(TabPageCollection.Cast<SQLEditorTabPage>().Select(i => i.Text));
-        }
-
         internal bool IsOpen
         {
             get
@@ -514,7 +509,8 @@ namespace SoldaNor
                     Database.QueryDefs.DisposeChildInstances();
                     Database.DisposeChildInstances();
                     Database.Dispose();
-                    System.Runtime.InteropServices.Marshal.FinalReleaseComObject(dbComProxy);
+                    if (System.Runtime.InteropServices.Marshal.IsComObject(dbComProxy))
+                        System.Runtime.InteropServices.Marshal.FinalReleaseComObject(dbComProxy);
                     GC.Collect();
                     GC.WaitForPendingFinalizers();
                     dbComProxy = null;
@@ -543,6 +539,13 @@ namespace SoldaNor
                 OnDatabaseChanged(new EventArgs());
             }
         }
+
+        public object CurrentDb() => Database;
+        public bool EditedExternally(string QueryName, out string PatchedSQL) => GetQueryElement(QueryName).EditedExternally(out PatchedSQL);
+        public string GetQueryBaseSQL(string QueryName) => GetQueryElement(QueryName).GetQueryBaseSQL();
+        public string GetQueryFullTextSQL(string QueryName) => GetQueryElement(QueryName).GetQueryFullTextSQL();
+        public string GetQueryPatchedSQL(string QueryName) => GetQueryElement(QueryName).GetQueryPatchedSQL();
+        public void SaveQueryPropertyValues(string QueryName, QueryPropertyValues PropertyValues) => GetQueryElement(QueryName).SaveQueryPropertyValues(PropertyValues);
 
         internal void RefreshQueries()
         {

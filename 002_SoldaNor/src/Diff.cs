@@ -1,3 +1,4 @@
+using DiffMatchPatch;
 using System;
 using System.Collections.Generic;
 

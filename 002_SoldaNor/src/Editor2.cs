@@ -20,7 +20,6 @@ using SoldaNor.Windows_API;
 using System.Text;
 using SoldaNor.Properties;
 using Rhino.Licensing;
-using SoldaNor.dev;
 using SoldaNor.AppStatusEnums;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Linq;
@@ -418,6 +417,9 @@ namespace SoldaNor
             OnCreateControl();
 
             MainDockPanel.ActiveContentChanged += new EventHandler(MainDockPanel_ActiveWindowChanged);
+            // Under Mono the dock panel tracks no active content, so focus entering a content
+            // stands in for ActiveContentChanged.
+            MainDockPanel.ContentAdded += (s, e) => ((Control)e.Content).Enter += MainDockPanel_ActiveWindowChanged;
 
             // Injection calls PresenterInjection, which sets _Presenter and _AppStatus. Before
             // this line both are null.
@@ -598,7 +600,9 @@ namespace SoldaNor
 
         public IView GetActiveWindow()
         {
-            return (IView)MainDockPanel.ActiveContent;
+            // Under Mono the dock panel's ActiveContent stays null; the content holding the focus
+            // is the active one, as the dock panel finds it elsewhere.
+            return (IView)(MainDockPanel.ActiveContent ?? MainDockPanel.Contents.FirstOrDefault(c => c.DockHandler.Form.ContainsFocus));
         }
 
         private void Editor2_Click(object sender, EventArgs e)
@@ -778,7 +782,7 @@ namespace SoldaNor
             {
 
                 DockContent o = (DockContent)MainDockPanel.Contents[i];
-                if (o == MainDockPanel.ActiveContent)
+                if (o == GetActiveWindow())
                 {
                     int newIndex = i;
                     // Skips hidden contents. Wrapping back to the start index means every other
@@ -819,6 +823,8 @@ namespace SoldaNor
                 if (nextContent != null)
                 {
                     nextContent.DockHandler.Activate();
+                    // Activate moves no focus under Mono, so the next switch starts from here.
+                    nextContent.DockHandler.Form.SelectNextControl(null, true, true, true, false);
                     return true;
                 }
             }

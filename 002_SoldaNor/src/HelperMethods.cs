@@ -13,6 +13,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 using Microsoft.Win32;
 using System.Management;
+using DiffMatchPatch;
 
 namespace SoldaNor
 {

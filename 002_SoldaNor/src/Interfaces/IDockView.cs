@@ -7,7 +7,7 @@ namespace SoldaNor.Interfaces
     /// <summary>
     /// special type of view meant to be hosted in a collapsable docking panel
     /// </summary>
-    public interface IDockView : IView
+    public interface IDockView : IView, IDockContent
     {
         /// <summary>
         /// show the view in the specified docking panel

@@ -28,5 +28,15 @@ namespace SoldaNor.Interfaces
         /// Expose the database proxy so plugins have read / write access to saved queries
         /// </summary>
         IDatabaseProxy Database { get; }
+
+        /// <summary>
+        /// the editor commands plugins can run
+        /// </summary>
+        IASECommand Command { get; }
+
+        /// <summary>
+        /// the editor's own presenter and view
+        /// </summary>
+        PluginNativeInterface NativeInterface { get; }
     };
 }

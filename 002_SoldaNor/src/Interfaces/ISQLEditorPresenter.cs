@@ -132,6 +132,16 @@ namespace SoldaNor.Interfaces
         event EventHandler<EventArgs> PropertiesClicked;
 
         /// <summary>
+        /// event that fires in response to the close button being clicked
+        /// </summary>
+        event EventHandler<EventArgs> CloseClicked;
+
+        /// <summary>
+        /// event that fires in response to the close all but this button being clicked
+        /// </summary>
+        event EventHandler<EventArgs> CloseAllButThisClicked;
+
+        /// <summary>
         /// event fires when a datagrid list item is dropped on the editor editing area
         /// </summary>
         event EventHandler<DragEventArgs> DragDrop;

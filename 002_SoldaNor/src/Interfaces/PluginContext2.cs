@@ -18,6 +18,20 @@ namespace SoldaNor.Interfaces
 
 		public IDatabaseProxy Database { get; set; }
 
+		public IASECommand Command { get; set; }
+
+		public PluginNativeInterface NativeInterface { get; } = new PluginNativeInterface();
+
 		#endregion
+	}
+
+	/// <summary>
+	/// The editor's own presenter and view, for plugins that need more than the commands.
+	/// </summary>
+	public class PluginNativeInterface
+	{
+		public IEditor2Presenter RawEditorPresenter { get; set; }
+
+		public IView RawEditorView { get; set; }
 	}
 }

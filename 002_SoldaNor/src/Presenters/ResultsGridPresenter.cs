@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using SoldaNor.Interfaces;
 using SoldaNor.EventClasses;
 using DialogLibrary;
-using AccessApi;
-using DAO;
 using Forms = System.Windows.Forms;
 
 namespace SoldaNor.Presenters

@@ -124,7 +124,8 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Are you sure you want to delete the &apos;{0}&apos; query + {1} more? You can not undo this action..
+        ///   Looks up a localized string similar to Are you sure you want to delete these queries? You can not undo this action.
+        ///{0}.
         /// </summary>
         internal static string AreYouSureDeleteMultiple {
             get {
@@ -142,7 +143,8 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Are you sure you want to run the &apos;{0}&apos; query + {1} more?.
+        ///   Looks up a localized string similar to Are you sure you want to run these queries?
+        ///{0}.
         /// </summary>
         internal static string AreYouSureRun {
             get {
@@ -499,7 +501,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Query.
+        ///   Looks up a localized string similar to Query{0}.
         /// </summary>
         internal static string NewQueryNamePatternBackup {
             get {
@@ -601,7 +603,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to SoldaNor.Addin.
+        ///   Looks up a localized string similar to SoldaNor.ComButtonAddin.
         /// </summary>
         internal static string ProgID {
             get {
@@ -977,7 +979,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The application experienced an untrapped error. Send the log at {0} and the stack trace at {1} to {2}..
+        ///   Looks up a localized string similar to The application experienced an untrapped error: {0}.
         /// </summary>
         internal static string UnhandledException {
             get {

@@ -1,0 +1,33 @@
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace SoldaNor.DerivedControls
+{
+    /// <summary>
+    /// A tool strip text box that takes the width the strip's other items leave free.
+    /// </summary>
+    public class ToolStripSpringTextBox : ToolStripTextBox
+    {
+        /// <summary>
+        /// the smallest size the box shrinks to
+        /// </summary>
+        public new Size DefaultSize { get; set; }
+
+        public override Size GetPreferredSize(Size constrainingSize)
+        {
+            if (Owner == null)
+                return DefaultSize;
+
+            int width = Owner.DisplayRectangle.Width - Margin.Horizontal;
+            foreach (ToolStripItem item in Owner.Items)
+            {
+                if (item != this && item.Available)
+                    width -= item.Width + item.Margin.Horizontal;
+            }
+
+            Size size = base.GetPreferredSize(constrainingSize);
+            size.Width = System.Math.Max(width, DefaultSize.Width);
+            return size;
+        }
+    }
+}
