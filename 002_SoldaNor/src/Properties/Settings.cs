@@ -1,11 +1,13 @@
 using System;
 using System.ComponentModel;
+using System.Configuration;
 
 namespace SoldaNor.Properties {
     
     /// <summary>
-    /// Raises a NameChanged event for each setting the editor controls bind to: Mono's data
-    /// binding follows those events, not PropertyChanged.
+    /// Fits the settings to Mono: it raises a NameChanged event for each setting the editor
+    /// controls bind to, as Mono's data binding follows those events, not PropertyChanged; and it
+    /// has every value written on save.
     /// </summary>
     internal sealed partial class Settings {
         
@@ -25,6 +27,17 @@ namespace SoldaNor.Properties {
             }
             if (handler != null) {
                 handler(this, EventArgs.Empty);
+            }
+        }
+        
+        /// <summary>
+        /// Mono writes an empty value for each setting not set since it was loaded, which reads
+        /// back as blank; setting each value again has them all written.
+        /// </summary>
+        protected override void OnSettingsSaving(object sender, CancelEventArgs e) {
+            base.OnSettingsSaving(sender, e);
+            foreach (SettingsPropertyValue value in PropertyValues) {
+                value.PropertyValue = value.PropertyValue;
             }
         }
     }
