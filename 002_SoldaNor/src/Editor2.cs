@@ -417,9 +417,10 @@ namespace SoldaNor
             OnCreateControl();
 
             MainDockPanel.ActiveContentChanged += new EventHandler(MainDockPanel_ActiveWindowChanged);
-            // Under Mono the dock panel tracks no active content, so focus entering a content
-            // stands in for ActiveContentChanged.
-            MainDockPanel.ContentAdded += (s, e) => ((Control)e.Content).Enter += MainDockPanel_ActiveWindowChanged;
+            // Under Mono the dock panel tracks no active content, and a content form gets no Enter
+            // when the focus moves into it, so any of its controls getting the focus stands in for
+            // ActiveContentChanged.
+            MainDockPanel.ContentAdded += (s, e) => WireGotFocus((Control)e.Content);
 
             // Injection calls PresenterInjection, which sets _Presenter and _AppStatus. Before
             // this line both are null.
@@ -437,6 +438,14 @@ namespace SoldaNor
             }
 
             OnActiveItemChanged(new ActiveViewEventArgs(i));
+        }
+
+        private void WireGotFocus(Control control)
+        {
+            control.GotFocus += MainDockPanel_ActiveWindowChanged;
+            control.ControlAdded += (s, e) => WireGotFocus(e.Control);
+            foreach (Control child in control.Controls)
+                WireGotFocus(child);
         }
 
         private void StartUpdateCheck()

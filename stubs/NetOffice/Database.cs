@@ -94,6 +94,8 @@ namespace NetOffice.DAOApi
         /// <summary>Raises the engine's syntax errors; names it can't resolve are left to run time.</summary>
         internal void CheckSyntax(string sql)
         {
+            if (string.IsNullOrWhiteSpace(sql))
+                throw new COMException("Invalid SQL statement; expected 'DELETE', 'INSERT', 'PROCEDURE', 'SELECT', or 'UPDATE'.");
             try
             {
                 Run(sql, true);

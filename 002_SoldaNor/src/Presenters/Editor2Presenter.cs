@@ -463,9 +463,9 @@ namespace SoldaNor.Presenters
                     System.Threading.Thread.Sleep(5000);
                 } else if (ApplicationUpdate == null)
                 {
-                    _NotificationPresenter.UserNotification(_View, StatusMessageType.Error, Resources.CouldntContactServer, Resources.CouldntContactServerTitle);
+                    _NotificationPresenter.UserNotification(_View, StatusMessageType.Error, string.Format(Resources.CouldntContactServer, Resources.ContactEmail), Resources.CouldntContactServerTitle);
                 } else {
-                    _NotificationPresenter.UserNotification(_View, StatusMessageType.Error, Resources.RunningLatestVersion, Resources.RunningLatestVersion);
+                    _NotificationPresenter.UserNotification(_View, StatusMessageType.Error, Resources.RunningLatestVersion, Resources.RunningLatestVersionTitle);
                 }
                 _EditorOptionsPresenter.CheckForUpdatesEnabled = true;
             }
@@ -886,7 +886,7 @@ namespace SoldaNor.Presenters
                 }
                 catch (System.Runtime.InteropServices.COMException exception)
                 {
-                    ShowStatusMessage(StatusMessageType.Error, Resources.ErrorDeletingQueries, exception.GetBaseException().Message, s);
+                    ShowStatusMessage(StatusMessageType.Error, Resources.ErrorDeletingQueries, s, exception.GetBaseException().Message);
                 }
             }
         }

@@ -20,6 +20,7 @@ namespace SoldaNor.Presenters
         {
             _View.OldQuery = oldText;
             _View.NewQuery = newText;
+            _View.ResultValue = QueryCompareDialog.QueryCompareResult.None;
             _View.ShowDialog(owner.ParentForm);
 
             // Any result other than PickOld or PickNew, such as closing the dialog, returns an

@@ -406,7 +406,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to There was an exception initializing the plugin..
+        ///   Looks up a localized string similar to There was an exception initializing the plugin {0}: {1}.
         /// </summary>
         internal static string ErrorInitPlugin {
             get {
@@ -760,7 +760,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Query is too long. Limit query to 64,000 characters..
+        ///   Looks up a localized string similar to Query '{0}' is too long ({1} characters). Limit query to {2} characters..
         /// </summary>
         internal static string QueryTooLong {
             get {
