@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using NetOffice.DAOApi;
+using NetOffice.DAOApi.Enums;
 using NetOffice.OfficeApi;
 using NetOffice.OfficeApi.Native;
 using NetOffice.Tools;
@@ -168,7 +169,9 @@ namespace AccessHost
                 using (Database db = _App.CurrentDb())
                 using (QueryDef query = db.QueryDefs[queryName])
                 {
-                    if (query.ReturnsRecords && (query.Type == 0 || query.Type == 112))
+                    QueryDefTypeEnum type = (QueryDefTypeEnum)query.Type;
+                    if (query.ReturnsRecords && (type == QueryDefTypeEnum.dbQSelect || type == QueryDefTypeEnum.dbQCrosstab
+                        || type == QueryDefTypeEnum.dbQSetOperation || type == QueryDefTypeEnum.dbQSQLPassThrough))
                         ShowRows(queryName, query.OpenRecordset());
                     else
                         query.Execute();
