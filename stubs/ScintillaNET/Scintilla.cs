@@ -194,11 +194,13 @@ namespace ScintillaNET
 			CheckModified();
 		}
 
+		/// <summary>replaces the recorded range in the text itself and puts the caret after it</summary>
 		void Apply(int pos, int length, string text)
 		{
+			string all = Text;
 			_Applying = true;
-			Select(pos, length);
-			base.SelectedText = text;
+			base.Text = all.Substring(0, pos) + text + all.Substring(pos + length);
+			Select(pos + text.Length, 0);
 			_Applying = false;
 			_Last = Text;
 			CheckModified();

@@ -165,6 +165,45 @@ namespace SoldaNor.Tests
         }
 
         [Fact]
+        public void UndoAndRedoAfterMultiLineEditsGiveBackEachStepsText()
+        {
+            string path = NewDatabaseFile(Customers);
+            using (Database db = new Database(path))
+                db.CreateQueryDef("qTwo", "SELECT ID,\r\nAmount\r\nFROM Orders\r\nWHERE Amount > 50").Dispose();
+            using (EditorHost host = new EditorHost(path))
+            {
+                Ui.Run(() =>
+                {
+                    host.Presenter.OpenQuery("qTwo");
+                    Ui.Pump();
+                    SQLEditorView editor = host.Editors.Single();
+                    Focus(editor);
+                    System.Collections.Generic.List<string> steps = new System.Collections.Generic.List<string> { editor.Editor.Text };
+                    editor.Editor.Select(steps[0].IndexOf("Amount"), 15);
+                    host.Menu("Comment");
+                    steps.Add(editor.Editor.Text);
+                    host.Menu("Uncomment");
+                    steps.Add(editor.Editor.Text);
+                    editor.Editor.Select(0, 0);
+                    editor.Editor.InsertText("x ");
+                    steps.Add(editor.Editor.Text);
+                    for (int i = steps.Count - 2; i >= 0; i--)
+                    {
+                        host.Menu("Undo");
+                        Assert.Equal(steps[i], editor.Editor.Text);
+                    }
+                    Assert.False(editor.Editor.Modified);
+                    for (int i = 1; i < steps.Count; i++)
+                    {
+                        host.Menu("Redo");
+                        Assert.Equal(steps[i], editor.Editor.Text);
+                    }
+                    Assert.True(editor.Editor.Modified);
+                });
+            }
+        }
+
+        [Fact]
         public void CommentTogglesOrAddsAndUncommentRemovesOnSelectedLines()
         {
             using (EditorHost host = new EditorHost(NewDatabaseFile(Customers)))
