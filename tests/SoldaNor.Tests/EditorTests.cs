@@ -349,6 +349,7 @@ namespace SoldaNor.Tests
                     DialogAnswer ask = Ui.Answer(Ui.Press(DialogResult.Cancel));
                     TabMenu(editors[2], "Close All But This");
                     Assert.Equal(Resources.SaveChangesTitle, ask.Title);
+                    Assert.Contains("'Query1'", ask.Text);
                     Assert.Equal(new[] { "Query1", "Query3" }, host.Editors.Select(e => e.Title));
                     Ui.Answer(Ui.Press(DialogResult.No));
                     TabMenu(editors[0], "Close");

@@ -247,6 +247,7 @@ namespace SoldaNor.Tests
                 Ui.Run(() =>
                 {
                     host.Proxy.SavePatchedSQL("qAdd", "INSERT INTO Customers (Name, City) VALUES ('Cy', 'Oslo')");
+                    host.Proxy.SavePatchedSQL("qBad", "SELECT * FROM NoSuchTable");
                     Click(host, "qA");
                     TreeMenu(host, "Run");
                     Click(host, "qB", clicks: 2);
@@ -258,6 +259,9 @@ namespace SoldaNor.Tests
                     Click(host, "qAdd");
                     TreeMenu(host, "Run");
                     Assert.Contains("No records returned.", host.StatusText);
+                    Click(host, "qBad");
+                    TreeMenu(host, "Run");
+                    Assert.Contains("no such table: NoSuchTable", host.StatusText);
                     Click(host, "qA");
                     TreeMenu(host, "Run");
                     DataGridView grid = Ui.AllControls(host.Window<ResultsGrid>()).OfType<DataGridView>().Single();

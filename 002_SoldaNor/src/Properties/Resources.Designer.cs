@@ -444,7 +444,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The application experienced an uncaught exception. Technical details are available in the logfile..
+        ///   Looks up a localized string similar to Error: {0}.
         /// </summary>
         internal static string GenericError {
             get {
@@ -697,7 +697,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You have unsaved changes in your query. Click Save to save changes or Close to close it and lose any changes..
+        ///   Looks up a localized string similar to The query &apos;{0}&apos; has unsaved changes. Do you want to save them before closing it?.
         /// </summary>
         internal static string QueryModifiedClose {
             get {
