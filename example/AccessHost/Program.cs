@@ -153,7 +153,8 @@ namespace AccessHost
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            e.Cancel = !_Editor.OkayToClose();
+            e.Cancel = !_Editor.OkayToClose() && MessageBox.Show(this, _Editor.AskCloseWithoutSaving, _Editor.ApplicationTitle,
+                MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes;
             if (!e.Cancel)
                 _Editor.CleanupAddIn();
             base.OnFormClosing(e);

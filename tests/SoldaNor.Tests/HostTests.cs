@@ -316,6 +316,42 @@ namespace SoldaNor.Tests
         }
 
         [Fact]
+        public void AccessHostAsksBeforeClosingTheEditorFormWithUnsavedChanges()
+        {
+            string path = NewDatabaseFile(Customers);
+            using (Database db = new Database(path))
+                db.CreateQueryDef("qCities", "SELECT City FROM Customers").Dispose();
+            Ui.Run(() =>
+            {
+                using (Form host = (Form)Activator.CreateInstance(Type.GetType("AccessHost.HostForm, AccessHost", true), path))
+                {
+                    host.Show();
+                    Ui.AllControls(host).OfType<Button>().Single().PerformClick();
+                    Form form = host.OwnedForms.Single();
+                    Editor2 editor = Ui.AllControls(form).OfType<Editor2>().Single();
+                    editor.Controls.Clear();
+                    typeof(Editor2).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
+                    editor.InitializeAddIn(new Database(path));
+                    ((SoldaNor.Presenters.Editor2Presenter)typeof(Editor2).GetField("_Presenter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor)).OpenQuery("qCities");
+                    Ui.Pump();
+                    SoldaNor.DerivedControls.SQLEditorControl sql = Ui.AllControls(editor).OfType<SoldaNor.DerivedControls.SQLEditorControl>().Single();
+                    sql.Focus();
+                    sql.InsertText("x");
+                    DialogAnswer asked = Ui.Answer(box => Ui.AllControls(box).OfType<Button>().Single(b => b.Text == "No").PerformClick());
+                    form.Close();
+                    Assert.Equal(Resources.ApplicationTitle, asked.Title);
+                    Assert.False(form.IsDisposed);
+                    Ui.Answer(box => Ui.AllControls(box).OfType<Button>().Single(b => b.Text == "Yes").PerformClick());
+                    form.Close();
+                    Assert.True(form.IsDisposed);
+                    using (Database db = new Database(path))
+                        Assert.Equal("SELECT City FROM Customers", db.QueryDefs["qCities"].SQL);
+                    host.Close();
+                }
+            });
+        }
+
+        [Fact]
         public void ButtonWithoutTheOpenProcedureIsReportedInAMessageBox()
         {
             ComButtonAddin addin = new ComButtonAddin();

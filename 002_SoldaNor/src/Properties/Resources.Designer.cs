@@ -162,7 +162,7 @@ namespace SoldaNor.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Are you sure you want to close the &apos;{0}&apos; tab without saving?.
+        ///   Looks up a localized string similar to Are you sure you want to close the SQL editor without saving your changes?.
         /// </summary>
         internal static string AskCloseWithoutSaving {
             get {
