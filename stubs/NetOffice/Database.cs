@@ -84,9 +84,11 @@ namespace NetOffice.DAOApi
             return "\"" + name.Replace("\"", "\"\"") + "\"";
         }
 
-        /// <summary>Raises DAO's error when a table or query already has the name.</summary>
+        /// <summary>Raises DAO's error when the name is blank or a table or query already has it.</summary>
         internal void CheckFree(string name)
         {
+            if (string.IsNullOrWhiteSpace(name))
+                throw new COMException("'" + name + "' isn't a valid name. Make sure that it doesn't include invalid characters or punctuation and that it isn't too long.");
             if (Convert.ToInt32(Run("SELECT COUNT(*) FROM MSysObjects WHERE Name = @p0 COLLATE NOCASE", name).Rows[0][0]) > 0)
                 throw new COMException("Object '" + name + "' already exists.");
         }

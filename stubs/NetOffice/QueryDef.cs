@@ -21,6 +21,7 @@ namespace NetOffice.DAOApi
         private string _SQL;
         private string _Connect;
         private bool _ReturnsRecords;
+        private readonly List<Property> _TemporaryProperties = new List<Property>();
 
         internal QueryDef(Database database, string name, string sql, string connect, bool returnsRecords)
         {
@@ -42,6 +43,8 @@ namespace NetOffice.DAOApi
                 _Database.Run("UPDATE MSysDefs SET Name = @p1 WHERE Name = @p0 AND IsQuery; UPDATE MSysProps SET Object = @p1 WHERE Object = @p0", _Name, value);
                 _Name = value;
                 Save();
+                _TemporaryProperties.ForEach(Properties.Append);
+                _TemporaryProperties.Clear();
             }
         }
 
@@ -126,9 +129,10 @@ namespace NetOffice.DAOApi
             }
         }
 
+        /// <summary>A temporary query keeps its properties in memory until it is saved.</summary>
         public Properties Properties
         {
-            get { return new Properties(_Database, _Name); }
+            get { return new Properties(_Database, _Name, _Name == "" ? _TemporaryProperties : null); }
         }
 
         public Recordset OpenRecordset()

@@ -114,6 +114,12 @@ namespace SoldaNor.Tests
                     Assert.False(host.Proxy.QueryExists("Query1"));
                     Assert.Equal("SELECT Name FROM Customers", host.Proxy.GetQueryFullTextSQL("qB"));
                     Assert.DoesNotContain("The query was saved.", host.StatusText);
+
+                    Assert.Single(Dialogs(() => host.Menu("Save"), EnterName("")));
+                    Assert.DoesNotContain("The query was saved.", host.StatusText);
+                    using (var db = new NetOffice.DAOApi.Database(host.DatabasePath))
+                    using (var rows = db.CreateQueryDef("", "SELECT COUNT(*) AS N FROM MSysProps WHERE Object = ''").OpenRecordset())
+                        Assert.Equal(0, rows.Fields["N"].Value);
                 });
             }
         }
@@ -176,6 +182,10 @@ namespace SoldaNor.Tests
                     Xdo("key ctrl+a type qB");
                     Xdo("key Return");
                     Assert.Contains("Object 'qB' already exists.", host.StatusText);
+                    Click(host, "qA");
+                    TreeMenu(host, "Rename");
+                    Xdo("key ctrl+a key BackSpace Return");
+                    Assert.Contains("'' isn't a valid name.", host.StatusText);
 
                     Assert.Single(Dialogs(() => TabMenu(host.Editors[0], "Rename..."), EnterName("Customers")));
                     Assert.Contains("Object 'Customers' already exists.", host.StatusText);
