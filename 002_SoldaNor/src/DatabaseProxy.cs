@@ -459,7 +459,8 @@ namespace SoldaNor
         }
 
         /// <summary>
-        /// If the user-set pattern cannot be formatted, the resource pattern is used instead.
+        /// If the user-set pattern cannot be formatted, or gives a blank name or one that does not
+        /// change with the index, the resource pattern is used instead.
         /// </summary>
         private string GetNewName(int index)
         {
@@ -468,6 +469,8 @@ namespace SoldaNor
             try
             {
                 newName = string.Format(format, index);
+                if (String.IsNullOrWhiteSpace(newName) || newName == string.Format(format, index + 1))
+                    throw new FormatException();
             }
             catch
             {

@@ -198,6 +198,10 @@ namespace SoldaNor.Tests
                 Assert.Equal("Report 1", proxy.GetNextNewName(new string[0]));
                 Settings.Default.NewQueryNamePattern = "Report {";
                 Assert.Equal("Query2", proxy.GetNextNewName(new string[0]));
+                Settings.Default.NewQueryNamePattern = "Draft";
+                Assert.Equal("Query4", proxy.GetNextNewName(new[] { "Query2" }));
+                Settings.Default.NewQueryNamePattern = "";
+                Assert.Equal("Query2", proxy.GetNextNewName(new string[0]));
             });
         }
 
