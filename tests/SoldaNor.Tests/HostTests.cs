@@ -125,6 +125,9 @@ namespace SoldaNor.Tests
                 {
                     int installed = 0;
                     host.Editor.LicenseInstalled += () => installed++;
+                    Ui.Answer(dialog => ((Button)dialog.CancelButton).PerformClick());
+                    host.Menu("Install Purchased License");
+                    Assert.Equal(0, installed);
                     DialogAnswer message = AnswerLicenceDialogs(file);
                     host.Menu("Install Purchased License");
 

@@ -48,8 +48,8 @@ namespace SoldaNor.Presenters
 
         private void MenuPresenter_InstallLicenseClicked(object sender, EventArgs e) 
         {
-            LicenseHelper.InstallLicense((IWin32Window)_View);
-            _View.CallLicenseInstalledInAccess();
+            if (LicenseHelper.InstallLicense((IWin32Window)_View))
+                _View.CallLicenseInstalledInAccess();
         }
 
         public void Comment()
