@@ -130,9 +130,17 @@ namespace SoldaNor.Tests
                         Ui.Press(DialogResult.OK)(f);
                     });
                     host.Menu("Editor Options...");
+                    ToolStripItem clear = ((ToolStrip)host.Tables.Controls.Find("QueryMenu", true)[0]).Items["QMClose"];
+                    System.Drawing.Rectangle bounds = clear.Bounds;
                     TypeFilter(host.Tables, "City");
                     WaitFor(() => Roots(host.Tables).Length == 1);
                     Assert.Equal(new[] { "Customers" }, Roots(host.Tables));
+                    Assert.Equal(ToolStripItemPlacement.Main, clear.Placement);
+                    Assert.Equal(bounds, clear.Bounds);
+                    System.Drawing.Point p = clear.Owner.PointToScreen(new System.Drawing.Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2));
+                    QueryTests.Xdo(string.Format("mousemove {0} {1} click 1", p.X, p.Y));
+                    Assert.Equal("", host.Tables.FilterText);
+                    Assert.Equal(new[] { "Customers", "Orders" }, Roots(host.Tables));
                 });
             }
         }

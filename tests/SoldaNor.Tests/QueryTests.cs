@@ -440,7 +440,7 @@ namespace SoldaNor.Tests
         /// <summary>
         /// Runs xdotool (real mouse and keys) while the UI thread keeps handling messages.
         /// </summary>
-        private static void Xdo(string args)
+        internal static void Xdo(string args)
         {
             using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
             {

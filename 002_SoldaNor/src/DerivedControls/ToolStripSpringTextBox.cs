@@ -18,11 +18,13 @@ namespace SoldaNor.DerivedControls
             if (Owner == null)
                 return DefaultSize;
 
+            // Sized items count with the width the layout will give them, not the width they had
+            // in the last layout (an image swap makes that narrower for a moment).
             int width = Owner.DisplayRectangle.Width - Margin.Horizontal;
             foreach (ToolStripItem item in Owner.Items)
             {
                 if (item != this && item.Available)
-                    width -= item.Width + item.Margin.Horizontal;
+                    width -= (item.AutoSize ? item.GetPreferredSize(Size.Empty).Width : item.Width) + item.Margin.Horizontal;
             }
 
             Size size = base.GetPreferredSize(constrainingSize);
