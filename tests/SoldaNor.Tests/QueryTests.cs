@@ -139,6 +139,8 @@ namespace SoldaNor.Tests
 
                     Assert.Single(Dialogs(() => TreeMenu(host, "Save As..."), EnterName("qB")));
                     Assert.Contains("There was a problem the provided query name", host.StatusText);
+                    Assert.Single(Dialogs(() => TreeMenu(host, "Save As..."), EnterName("QB")));
+                    Assert.Contains("Error: Object 'QB' already exists.", host.StatusText);
                     Assert.Equal("SELECT Name FROM Customers", host.Proxy.GetQueryFullTextSQL("qB"));
                 });
             }
