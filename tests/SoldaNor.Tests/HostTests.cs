@@ -332,8 +332,7 @@ namespace SoldaNor.Tests
                     Ui.AllControls(host).OfType<Button>().Single().PerformClick();
                     Form form = host.OwnedForms.Single();
                     Editor2 editor = Ui.AllControls(form).OfType<Editor2>().Single();
-                    editor.Controls.Clear();
-                    typeof(Editor2).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
+                    EditorHost.PassLicenceCheck(editor);
                     editor.InitializeAddIn(new Database(path));
                     ((SoldaNor.Presenters.Editor2Presenter)typeof(Editor2).GetField("_Presenter", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editor)).OpenQuery("qCities");
                     Ui.Pump();

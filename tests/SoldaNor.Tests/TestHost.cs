@@ -176,8 +176,7 @@ namespace SoldaNor.Tests
             {
                 Form = new Form { Width = 1000, Height = 700 };
                 Editor = new Editor2 { Dock = DockStyle.Fill };
-                Editor.Controls.Clear();
-                typeof(Editor2).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Editor, null);
+                PassLicenceCheck(Editor);
                 Form.Controls.Add(Editor);
                 Form.Show();
                 Editor.InitializeAddIn(new Database(databasePath));
@@ -185,6 +184,15 @@ namespace SoldaNor.Tests
                     Editor.ResizeControl((int)(Form.ClientSize.Width * 1440 / g.DpiX), (int)(Form.ClientSize.Height * 1440 / g.DpiY));
                 Ui.Pump();
             });
+        }
+
+        /// <summary>
+        /// Removes the control's activation panel and runs its post-licence initialisation.
+        /// </summary>
+        internal static void PassLicenceCheck(Editor2 editor)
+        {
+            editor.Controls.Clear();
+            typeof(Editor2).GetMethod("Initialize", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, null);
         }
 
         internal Editor2Presenter Presenter
