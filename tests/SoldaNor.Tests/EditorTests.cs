@@ -95,6 +95,7 @@ namespace SoldaNor.Tests
             Ui.Run(() =>
             {
                 Settings.Default.DefaultQueryFilter = "^q";
+                Settings.Default.DefaultTableFilter = "(";
                 Settings.Default.Save();
             });
             using (EditorHost host = new EditorHost(WithQueries("qCustomers", "qOrders", "qCities", "Other")))
@@ -102,6 +103,7 @@ namespace SoldaNor.Tests
                 Ui.Run(() =>
                 {
                     Assert.Equal(new[] { "qCities", "qCustomers", "qOrders" }, Roots(host.Queries));
+                    Assert.Equal(new[] { "Customers", "Orders" }, Roots(host.Tables));
                     TypeFilter(host.Queries, "qc");
                     Assert.Equal(new[] { "qCities", "qCustomers" }, Roots(host.Queries));
                     TypeFilter(host.Queries, "u(");

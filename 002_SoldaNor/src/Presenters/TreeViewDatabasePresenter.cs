@@ -41,8 +41,9 @@ namespace SoldaNor.Presenters
 
 			WireEvents();
 
-			// The model calls FilterImp for every node. _CurrentRegex stays null until
-			// DefaultFilter is set or the filter text changes.
+			// The model calls FilterImp for every node. Until DefaultFilter is set or the filter
+			// text changes, the empty default pattern matches every node.
+			_CurrentRegex = GetRegex(_DefaultFilter);
 			Model.Filter = FilterImp;
 			_IconLoader = iconLoader;
 
@@ -372,7 +373,7 @@ namespace SoldaNor.Presenters
 		}
 		/// <summary>
 		/// An invalid pattern, such as one typed mid-edit, falls back to the last pattern that
-		/// compiled. Before any pattern has compiled, this returns null.
+		/// compiled.
 		/// </summary>
 		private Regex GetRegex(string nodeFilter)
 		{
