@@ -273,7 +273,7 @@ namespace SoldaNor.Tests
                     Assert.Contains("No records returned.", host.StatusText);
                     Click(host, "qBad");
                     TreeMenu(host, "Run");
-                    Assert.Contains("no such table: NoSuchTable", host.StatusText);
+                    Assert.EndsWith("no such table: NoSuchTable", host.StatusText.TrimEnd());
                     Click(host, "qA");
                     TreeMenu(host, "Run");
                     DataGridView grid = Ui.AllControls(host.Window<ResultsGrid>()).OfType<DataGridView>().Single();

@@ -1421,7 +1421,7 @@ namespace SoldaNor.Presenters
                 
                 try 
                 {
-                    _ResultsPresenter.DataSource = _DatabaseProxy.CreateDataTableFromQuery(queryName);
+                    _ResultsPresenter.DataSource = _DataGridResults = _DatabaseProxy.CreateDataTableFromQuery(queryName);
                 }
                 catch (SoldaNor.Classes.NoRecordsException)
                 {
@@ -1431,7 +1431,7 @@ namespace SoldaNor.Presenters
                 catch (Exception e)
                 {
                     ShowStatusMessage(StatusMessageType.Error, Resources.GenericError, e.GetBaseException().Message);
-                    return;
+                    throw;
                 }
                 _ResultsPresenter.Visible = true;
                 _ResultsPresenter.Activate();
