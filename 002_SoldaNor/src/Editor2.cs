@@ -527,7 +527,7 @@ namespace SoldaNor
 
         public void Activate()
         {
-            Activate();
+            ParentForm?.Activate();
         }
 
         public void AddView(IView view)
@@ -648,20 +648,22 @@ namespace SoldaNor
         {
             // The twip value is truncated to short, so a width over 32767 twips would wrap
             // negative. The cap in ResizeControl keeps incoming sizes below that.
-            get { return (short)HelperMethods.ConvertPixelsToTwips(Graphics.FromHwnd(Handle), Width, HelperMethods.TwipsToPixelsDirection.Horizontal); }
+            get { using (Graphics g = Graphics.FromHwnd(Handle)) return (short)HelperMethods.ConvertPixelsToTwips(g, Width, HelperMethods.TwipsToPixelsDirection.Horizontal); }
             set
             {
-                int pixelsWidth = HelperMethods.ConvertTwipsToPixels(Graphics.FromHwnd(Handle), value, HelperMethods.TwipsToPixelsDirection.Horizontal);
+                int pixelsWidth;
+                using (Graphics g = Graphics.FromHwnd(Handle)) pixelsWidth = HelperMethods.ConvertTwipsToPixels(g, value, HelperMethods.TwipsToPixelsDirection.Horizontal);
                 MainPanel.Width = pixelsWidth;
             }
         }
 
         public int ControlHeight
         {
-            get { return (short)HelperMethods.ConvertPixelsToTwips(Graphics.FromHwnd(Handle), Height, HelperMethods.TwipsToPixelsDirection.Vertical); }
+            get { using (Graphics g = Graphics.FromHwnd(Handle)) return (short)HelperMethods.ConvertPixelsToTwips(g, Height, HelperMethods.TwipsToPixelsDirection.Vertical); }
             set
             {
-                int pixelsHeight = HelperMethods.ConvertTwipsToPixels(Graphics.FromHwnd(Handle), value, HelperMethods.TwipsToPixelsDirection.Vertical);
+                int pixelsHeight;
+                using (Graphics g = Graphics.FromHwnd(Handle)) pixelsHeight = HelperMethods.ConvertTwipsToPixels(g, value, HelperMethods.TwipsToPixelsDirection.Vertical);
                 MainPanel.Height = pixelsHeight;
             }
         }
@@ -884,9 +886,9 @@ namespace SoldaNor
 
         protected override void Dispose(bool disposing)
         {
-            // CleanupAddIn sets _IsDisposed, so a later Dispose call skips both cleanup and base
-            // disposal.
-            if (!_IsDisposed)
+            // After CleanupAddIn, a later Dispose call skips the cleanup it already did, but still
+            // disposes the components and the control.
+            if (!IsDisposed)
             {
                 if (disposing)
                 {

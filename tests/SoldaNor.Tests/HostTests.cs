@@ -236,11 +236,13 @@ namespace SoldaNor.Tests
                 {
                     Control status = host.Window<SoldaNor.DockWindows.StatusWindow>();
                     Settings.Default.TabWidth = 7;
+                    host.Editor.Activate();
                     host.Editor.CleanupAddIn();
                     Settings.Default.Reload();
                     Assert.Equal(7, Settings.Default.TabWidth);
                     Assert.True(status.IsDisposed);
                     host.Editor.Dispose();
+                    Assert.True(host.Editor.IsDisposed);
                 });
             }
         }
