@@ -32,7 +32,7 @@ namespace SoldaNor
             MSHLFLAGS_NORMAL = 0,
             MSHLFLAGS_TABLESTRONG = 1,
             MSHLFLAGS_TABLEWEAK = 2,
-            MSHLFLAGS_NOPING = 3
+            MSHLFLAGS_NOPING = 4
         }
 
         public enum STATFLAG
@@ -41,7 +41,7 @@ namespace SoldaNor
             STATFLAG_NONAME = 1
         }
 
-        public const int KEY_PRESSED = 0x1000;
+        public const int KEY_PRESSED = 0x8000;
 
         /// <summary>
         /// CharSet.Unicode binds LoadLibraryW, and a zero return means the library failed to load.

@@ -20,7 +20,7 @@ namespace SoldaNor.DerivedControls
 		/// </summary>
 		[Browsable(true)]
 		[DefaultValue(true)]
-		public bool EscapeCancels { get; set; }
+		public bool EscapeCancels { get; set; } = true;
 
 		protected override void OnKeyUp(KeyEventArgs e)
 		{

@@ -22,7 +22,12 @@ namespace SoldaNor.DerivedControls
         public ImageList ImageList { get; set; }
 
         public Collection<Node> Nodes => (this.Model as TreeModel).Nodes;
-        public TreeViewAdapter() : base() { }
+        public TreeViewAdapter() : base()
+        {
+            TreeModel model = new TreeModel();
+            model.NodesInserted += Model_NodesInserted;
+            Model = model;
+        }
 
         /// <summary>
         /// Any insert reapplies images to the whole tree from the root down.
