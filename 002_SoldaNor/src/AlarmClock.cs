@@ -22,9 +22,10 @@ namespace SoldaNor
         {
             DueTime = dueTime;
             Callback = callback;
+            Period = period;
 
-            // The timer starts here, so the callback can fire before the constructor returns; the
-            // period passed here is not stored, and Snooze uses the default of -1.
+            // The timer starts here, so the callback can fire before the constructor returns; Snooze
+            // restarts it with the same period.
             Timer = new Timer(AlarmClockCallback, state, dueTime, period);
         }
         /// <summary>
@@ -47,12 +48,12 @@ namespace SoldaNor
         /// </summary>
         public void Snooze()
         {
-            // Period stays -1, so after a snooze the alarm fires once more after DueTime
-            // milliseconds and does not repeat.
-            Timer.Change(DueTime, Period);
-            // Cleared after Change, so a very short DueTime could fire and set Expired before this
-            // line resets it.
+            // Cleared before Change, so a very short DueTime that fires at once still leaves Expired
+            // set.
             Expired = false;
+            // The alarm fires after DueTime milliseconds, then repeats every Period as it did at
+            // construction.
+            Timer.Change(DueTime, Period);
         }
         /// <summary>
         /// Public dispose method that actually calls the private dispose method to dispose resources. 

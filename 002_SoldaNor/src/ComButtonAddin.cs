@@ -85,8 +85,8 @@ namespace SoldaNor
 
             public void OnDisconnection(ext_DisconnectMode RemoveMode, ref System.Array custom)
             {
-                // _App is disposed only when the host shuts down, not on other disconnect modes.
-                if (RemoveMode == ext_DisconnectMode.ext_dm_HostShutdown)
+                // _App is disposed when the host shuts down or the user unloads the add-in.
+                if (RemoveMode == ext_DisconnectMode.ext_dm_HostShutdown || RemoveMode == ext_DisconnectMode.ext_dm_UserClosed)
                 {
                     _App.Dispose();
                 }

@@ -123,7 +123,8 @@ namespace SoldaNor.DerivedControls
 			if (lastNumberLength != lastLineText.Length || lastZoom != zoom)
 			{
 				// Zoom is added to the point size, matching how the editor enlarges its text.
-				var width = TextRenderer.MeasureText(lastLine.ToString(), new Font(Font.FontFamily, Font.SizeInPoints + zoom, Font.Style)).Width;
+				int width;
+				using (Font font = new Font(Font.FontFamily, Font.SizeInPoints + zoom, Font.Style)) width = TextRenderer.MeasureText(lastLine.ToString(), font).Width;
 				Margins[0].Width = width;
 				lastNumberLength = lastLineText.Length;
 				lastZoom = zoom;

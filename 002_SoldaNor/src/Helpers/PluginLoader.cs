@@ -18,9 +18,8 @@ namespace SoldaNor.Helpers
         }
 
         /// <summary>
-        /// Returns one instance per public-or-not type assignable to PluginType that has a
-        /// parameterless constructor; abstract or interface types make CreateInstance throw and the
-        /// whole file is recorded.
+        /// Returns one instance per public-or-not type assignable to PluginType that is not abstract
+        /// and has a public parameterless constructor.
         /// </summary>
         public static List<PluginType> LoadPlugins<PluginType>(List<Exception> pluginExceptions)
         {
@@ -37,7 +36,7 @@ namespace SoldaNor.Helpers
                     {
                         if (typeof(PluginType).IsAssignableFrom(type))
                         {
-                            if (type.GetConstructor(new Type[0]) != null)
+                            if (!type.IsAbstract && type.GetConstructor(new Type[0]) != null)
                             {
                                 var item = (PluginType)assem.CreateInstance(type.FullName);
                                 if (item != null)
