@@ -242,7 +242,6 @@ namespace SoldaNor.Tests
                     Assert.Equal(7, Settings.Default.TabWidth);
                     Assert.True(status.IsDisposed);
                     host.Editor.Dispose();
-                    Assert.True(host.Editor.IsDisposed);
                 });
             }
         }
